@@ -44,6 +44,11 @@ namespace GarlaRo.Http
             type = Type.KV;
         }
 
+        public HTTPRequestContent(string requestBody)
+            : this(requestBody, ContentType.JSON)
+        {
+        }
+
         public HTTPRequestContent(string requestBody, ContentType contentType)
         {
             this.requestBody = requestBody;

@@ -84,10 +84,10 @@ namespace AntiSpamOutlookAddin
 
         public static void LoadLRUFileCache()
         {
-            // Entries are re-added in saved order, so each one becomes the most recent; the saved
-            // order decides which end ends up oldest.
+            // The file is saved most recent first and each re-added entry becomes the most recent,
+            // so entries are re-added from the last line up to keep the saved order.
             var dictionary = GetPropertiesFromFile(Path.Combine(Globals.AntispamAddIn.addinDataDir, "cache.txt"));
-            foreach (var entry in dictionary)
+            foreach (var entry in dictionary.Reverse())
             {
                 put(entry.Key, entry.Value);
             }
