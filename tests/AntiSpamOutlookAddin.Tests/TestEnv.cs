@@ -24,34 +24,34 @@ namespace AntiSpamOutlookAddin.Tests
         public const string Alice = "alice@evdeza-demo.com";
         public const string Bob = "bob@example.org";
 
-        private static readonly Lazy<int> serverPort = new Lazy<int>(() =>
-        {
-            int port = FreePort();
-            new EvdezaServer.StandInServer(port, new[] { "evdeza-demo.com" }).Start();
-            return port;
-        });
-
         protected readonly string home = Path.Combine(Path.GetTempPath(), "evdeza-test-" + Guid.NewGuid().ToString("N"));
         protected readonly string profile;
         protected Outlook.Application application;
         protected AntispamAddIn addIn;
         protected AntispamRibbon ribbon;
 
+        private readonly EvdezaServer.StandInServer server;
+
         protected TestEnv()
         {
+            int port = FreePort();
+            ServerUrl = "http://127.0.0.1:" + port;
+            server = new EvdezaServer.StandInServer(port, new[] { "evdeza-demo.com" });
+            server.Start();
             Environment.SetEnvironmentVariable("XDG_CONFIG_HOME", Path.Combine(home, "config"));
             Environment.SetEnvironmentVariable("EVDEZA_SERVERS", ServersFile(ServerUrl));
             profile = Path.Combine(home, "Outlook");
             CopyFolder(Path.Combine(RepoRoot, "stubs", "profile", "Outlook"), profile);
         }
 
-        public static string ServerUrl => "http://127.0.0.1:" + serverPort.Value;
+        /// <summary>This test's own server stand-in.</summary>
+        protected string ServerUrl { get; }
 
         public static string RepoRoot
         {
             get
             {
-                string dir = AppDomain.CurrentDomain.BaseDirectory;
+                string dir = Path.GetDirectoryName(typeof(TestEnv).Assembly.Location);
                 while (!File.Exists(Path.Combine(dir, "AntiSpamOutlookAddin.sln")))
                 {
                     dir = Path.GetDirectoryName(dir);
@@ -195,6 +195,7 @@ namespace AntiSpamOutlookAddin.Tests
             {
                 addIn.Stop();
             }
+            server.Stop();
         }
 
         private class RibbonUI : IRibbonUI
