@@ -77,8 +77,16 @@ namespace OutlookHost
             else if (action != null)
             {
                 XElement button = customUI.Descendants().First(b => (string)b.Attribute("id") == action);
-                Console.WriteLine("Pressing " + action);
-                Callback(ribbon, button, "onAction", new RibbonControl() { Id = action, Context = explorer });
+                RibbonControl control = new RibbonControl() { Id = action, Context = explorer };
+                if ((bool)Callback(ribbon, button, "getEnabled", control))
+                {
+                    Console.WriteLine("Pressing " + action);
+                    Callback(ribbon, button, "onAction", control);
+                }
+                else
+                {
+                    Console.WriteLine(action + " is disabled: Outlook does not press it");
+                }
             }
 
             PrintRibbon(ribbon, customUI);
