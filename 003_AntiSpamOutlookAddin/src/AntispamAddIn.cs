@@ -1,6 +1,7 @@
 using System;
 using System.Collections.Generic;
 using System.IO;
+using System.Net;
 using GarlaRo.Auth;
 using GarlaRo.Common;
 using GarlaRo.Core;
@@ -76,7 +77,16 @@ namespace AntiSpamOutlookAddin
             foreach (Outlook.Account account in Application.Session.Accounts)
             {
                 authAPI[account.SmtpAddress] = CreateAuthenticationAPI(account.SmtpAddress, account.SmtpServer);
-                isAuth[account.SmtpAddress] = authAPI[account.SmtpAddress].IsAuthenticated();
+                try
+                {
+                    isAuth[account.SmtpAddress] = authAPI[account.SmtpAddress].IsAuthenticated();
+                }
+                catch (WebException ex)
+                {
+                    // The accounts server can't be reached: the account counts as not signed in.
+                    EvdezaMailLogger.WriteException(ex);
+                    isAuth[account.SmtpAddress] = false;
+                }
             }
 
             Application.ActiveExplorer().FolderSwitch += Explorer_FolderSwitch;

@@ -32,6 +32,19 @@ namespace AntiSpamOutlookAddin.Tests
             Assert.Equal(StandInServer.Zuid(Alice), UserContext.Instance.Zuid);
         }
 
+        [Fact]
+        public void StartWithTheServerUnreachableFindsNoAccountSignedIn()
+        {
+            StartAddIn();
+            SignIn(Alice);
+            addIn.Stop();
+            System.Environment.SetEnvironmentVariable("EVDEZA_SERVERS", ServersFile("http://127.0.0.1:" + FreePort()));
+            StartAddIn();
+            Assert.False(addIn.isAuth[Alice]);
+            Assert.Null(UserContext.Instance.Zuid);
+            Assert.True(ribbon.GetEnabled(Button("Authenticate")));
+        }
+
         private static void Restart()
         {
             foreach (string field in new[] { "doublyLinkedList", "hashMap" })
