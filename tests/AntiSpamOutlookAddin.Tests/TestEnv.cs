@@ -196,6 +196,7 @@ namespace AntiSpamOutlookAddin.Tests
                 addIn.Stop();
             }
             server.Stop();
+            Directory.Delete(home, true);
         }
 
         private class RibbonUI : IRibbonUI
