@@ -138,7 +138,7 @@ namespace AntiSpamOutlookAddin
             UserContext context = UserContext.Instance;
             context.Zuid = null;
             context.OAuth2Token = null;
-            if (currentAccount == null || !isAuth[currentAccount])
+            if (!IsCurrentAccountSignedIn())
             {
                 return;
             }
@@ -147,6 +147,13 @@ namespace AntiSpamOutlookAddin
             context.Zuid = accountDetails == null ? null : accountDetails[0];
             context.OAuth2Token = auth.GetOAuth2Token();
             ((AntiSpamAPIImpl)antiSpamAPI).BaseUrl = ServerUrl(currentAccount, "antispam");
+        }
+
+        internal bool IsCurrentAccountSignedIn()
+        {
+            bool signedIn;
+            isAuth.TryGetValue(currentAccount ?? "", out signedIn);
+            return signedIn;
         }
 
         public void InvalidateRibbon()

@@ -28,8 +28,7 @@ namespace AntiSpamOutlookAddin
         {
             AntispamAddIn addIn = Globals.AntispamAddIn;
             Outlook.MailItem mailItem = OutlookItem as Outlook.MailItem;
-            bool signedIn;
-            if (mailItem == null || !addIn.isAuth.TryGetValue(addIn.currentAccount, out signedIn) || !signedIn)
+            if (mailItem == null || !addIn.IsCurrentAccountSignedIn())
             {
                 return;
             }

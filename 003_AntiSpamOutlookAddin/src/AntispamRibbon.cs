@@ -40,9 +40,7 @@ namespace AntiSpamOutlookAddin
         /// </summary>
         public bool GetEnabled(Office.IRibbonControl control)
         {
-            AntispamAddIn addIn = Globals.AntispamAddIn;
-            bool signedIn;
-            addIn.isAuth.TryGetValue(addIn.currentAccount ?? "", out signedIn);
+            bool signedIn = Globals.AntispamAddIn.IsCurrentAccountSignedIn();
             switch (control.Id)
             {
                 case "Authenticate":
