@@ -354,7 +354,7 @@ namespace GarlaRo.Http
             {
                 if (postData.StartsWith("?") || postData.StartsWith("&"))
                 {
-                    postData = postData.Remove(0);
+                    postData = postData.Remove(0, 1);
                 }
                 // Adds with '&' when the URL already has a query string, so existing parameters
                 // are kept.
@@ -382,10 +382,16 @@ namespace GarlaRo.Http
             // Opening the request stream starts the connection, so the method, headers and content
             // type must already be set.
             Stream requestStream = request.GetRequestStream();
-            byte[] postBytes = Encoding.UTF8.GetBytes(param);
-            requestStream.Write(postBytes, 0, postBytes.Length);
-            requestStream.Flush();
-            requestStream.Close();
+            try
+            {
+                byte[] postBytes = Encoding.UTF8.GetBytes(param);
+                requestStream.Write(postBytes, 0, postBytes.Length);
+                requestStream.Flush();
+            }
+            finally
+            {
+                requestStream.Close();
+            }
         }
 
         /// <summary>
@@ -398,9 +404,13 @@ namespace GarlaRo.Http
             {
                 request.ContentLength = contentLength;
             }
+            else
+            {
+                request.SendChunked = true;
+            }
 
             // With buffering off, the length must be set before the stream is opened, or the body
-            // has to go out chunked; a ContentLength of -1 leaves it unset.
+            // has to go out chunked; a ContentLength of -1 leaves it unset, so it goes chunked.
             request.AllowWriteStreamBuffering = false;
             request.Timeout = Timeout.Infinite;
             request.ReadWriteTimeout = Timeout.Infinite;
@@ -408,26 +418,32 @@ namespace GarlaRo.Http
             // Request.Timeout is Infinite here, so this wait never expires on its own; it only
             // turns the async open into a blocking call.
             Stream requestStream = request.GetRequestStreamWithTimeout();
-            // The read size is taken from buffer.Length, so all 4097 bytes are used on each read.
-            byte[] buffer = new byte[4096 + 1];
-            int i = 0;
+            try
+            {
+                // The read size is taken from buffer.Length, so all 4097 bytes are used on each read.
+                byte[] buffer = new byte[4096 + 1];
+                int i = 0;
 
-            i = stream.Read(buffer, 0, buffer.Length);
-            while (i > 0)
-            {
-                requestStream.Write(buffer, 0, i);
                 i = stream.Read(buffer, 0, buffer.Length);
+                while (i > 0)
+                {
+                    requestStream.Write(buffer, 0, i);
+                    i = stream.Read(buffer, 0, buffer.Length);
+                }
             }
-            // The source stream is closed here even though the caller passed it in; it cannot be
-            // reused after the upload.
-            if (stream != null)
+            finally
             {
-                stream.Close();
-            }
-            if (requestStream != null)
-            {
-                requestStream.Flush();
-                requestStream.Close();
+                // The source stream is closed here even though the caller passed it in; it cannot
+                // be reused after the upload, whether or not the upload succeeded.
+                if (stream != null)
+                {
+                    stream.Close();
+                }
+                if (requestStream != null)
+                {
+                    requestStream.Flush();
+                    requestStream.Close();
+                }
             }
         }
 

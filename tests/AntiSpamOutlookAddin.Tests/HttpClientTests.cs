@@ -106,6 +106,9 @@ namespace AntiSpamOutlookAddin.Tests
             Assert.Equal("application/octet-stream", r.ContentType);
             Assert.Equal(Encoding.ASCII.GetString(data), r.Body);
             Assert.False(stream.CanRead);
+
+            HTTPRequestContent unknownLength = new HTTPRequestContent(new MemoryStream(data), HTTPRequestContent.ContentType.OCTET_STREAM);
+            Assert.Equal(Encoding.ASCII.GetString(data), Serve(url => new HTTPClient().SendPostRequest(url, null, unknownLength)).Body);
         }
 
         [Fact]
