@@ -21,7 +21,7 @@ namespace AntiSpamOutlookAddin
         /// <summary>
         /// The data center of an account that has none chosen: the first one SettingsForm lists.
         /// </summary>
-        private const string DefaultDC = "US";
+        internal const string DefaultDC = "US";
 
         public static HTTPProxySettings proxySettings = new HTTPProxySettings();
 
@@ -64,7 +64,15 @@ namespace AntiSpamOutlookAddin
                 proxySettings.HttpProxyHost = proxy["HttpProxyHost"];
                 proxySettings.HttpProxyPort = int.Parse(proxy["HttpProxyPort"]);
                 proxySettings.HttpProxyUserName = proxy["HttpProxyUserName"];
-                proxySettings.HttpProxyPassword = proxy["HttpProxyPassword"];
+                try
+                {
+                    proxySettings.HttpProxyPassword = DataProtectionUtil.Decrypt(proxy["HttpProxyPassword"]);
+                }
+                catch (Exception)
+                {
+                    // A file saved before SettingsForm encrypted the password holds it plain.
+                    proxySettings.HttpProxyPassword = proxy["HttpProxyPassword"];
+                }
             }
             httpClient = new HTTPClient(proxySettings);
             LRUFileCache.LoadLRUFileCache();

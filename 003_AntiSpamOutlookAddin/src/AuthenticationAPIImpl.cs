@@ -162,11 +162,11 @@ namespace AntiSpamOutlookAddin
                 {
                     using (StreamReader file = new StreamReader(this.tokenFile))
                     {
-                        // Matching is a substring test, so a line whose address merely contains
-                        // this address also matches, and the last matching line wins.
+                        // A line matches when its address, the text before the first space, is
+                        // this address; the last matching line wins.
                         while ((line = file.ReadLine()) != null)
                         {
-                            if (line.Contains(this.accountSmtpAddress))
+                            if (line.Split(' ')[0] == this.accountSmtpAddress)
                             {
                                 // Takes the text after the first space, which is the encrypted
                                 // token written by LoadAndSaveRefreshToken.
@@ -219,7 +219,7 @@ namespace AntiSpamOutlookAddin
                         if (tokens != null)
                             foreach (var tokenLine in tokens)
                             {
-                                if (!tokenLine.Contains(this.accountSmtpAddress))
+                                if (tokenLine.Split(' ')[0] != this.accountSmtpAddress)
                                 {
                                     writer.WriteLine(tokenLine);
                                 }
@@ -306,7 +306,7 @@ namespace AntiSpamOutlookAddin
         }
 
         /// <summary>
-        /// Rewrites the token file with every line except those containing this account's address;
+        /// Rewrites the token file with every line except those of this account's address;
         /// with no file it creates an empty one.
         /// </summary>
         public void DeleteRefreshTokenFromFile()
@@ -324,7 +324,7 @@ namespace AntiSpamOutlookAddin
                     if (tokens != null)
                         foreach (var tokenLine in tokens)
                         {
-                            if (!tokenLine.Contains(this.accountSmtpAddress))
+                            if (tokenLine.Split(' ')[0] != this.accountSmtpAddress)
                             {
                                 writer.WriteLine(tokenLine);
                             }

@@ -77,7 +77,7 @@ namespace AntiSpamOutlookAddin
             catch (Exception ex)
             {
                 EvdezaMailLogger.WriteException(ex);
-                MessageBox.Show("Authentication failed for " + context.currentAccount, TextResources.Err, MessageBoxButtons.OK, MessageBoxIcon.Error);
+                MessageBox.Show("Authentication failed for " + accountAddress, TextResources.Err, MessageBoxButtons.OK, MessageBoxIcon.Error);
             }
             // This runs after success and failure alike, so the toolbar is redrawn and the dialog
             // closes either way.

@@ -65,9 +65,9 @@ namespace AntiSpamOutlookAddin
                 else
                 {
                     var existingNode = hashMap[key];
-                    // Putting an existing key deletes the old file even when the new value is the
+                    // Putting an existing key deletes the old file, unless the new value is the
                     // same path.
-                    if (File.Exists(existingNode.Value.Value))
+                    if (existingNode.Value.Value != value && File.Exists(existingNode.Value.Value))
                     {
                         File.Delete(existingNode.Value.Value);
                     }

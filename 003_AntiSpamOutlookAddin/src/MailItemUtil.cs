@@ -100,9 +100,8 @@ namespace AntiSpamOutlookAddin
             }
             try
             {
-                // The inbox is found by the literal name "Inbox" under the root folder, not
-                // through GetDefaultFolder, so a store whose inbox has another name throws here.
-                var inbox = mailItem.Application.ActiveExplorer().CurrentFolder.Store.GetRootFolder().Folders["Inbox"];
+                // The store's default inbox, whatever its name in the user's language.
+                var inbox = mailItem.Application.ActiveExplorer().CurrentFolder.Store.GetDefaultFolder(OlDefaultFolders.olFolderInbox);
                 mailItem.Move(inbox);
             }
             catch (System.Exception)

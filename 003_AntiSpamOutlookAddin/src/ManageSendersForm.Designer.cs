@@ -171,6 +171,22 @@ namespace AntiSpamOutlookAddin
             }
         }
 
+        /// <summary>
+        /// The server's JSON reply that a failed call carries, or null when it carries none, as when
+        /// the server can't be reached.
+        /// </summary>
+        private static JObject ServerReply(Exception ex)
+        {
+            try
+            {
+                return JObject.Parse(ex.InnerException.Message);
+            }
+            catch (Exception)
+            {
+                return null;
+            }
+        }
+
         private void AddRejectEmailButton_Click(object sender, EventArgs e)
         {
             string text = this.AddRejectEmailTextBox.Text;
@@ -188,8 +204,8 @@ namespace AntiSpamOutlookAddin
                 {
                     GarlaRo.Common.EvdezaMailLogger.WriteException(ex);
                     string message = TextResources.ErrTry;
-                    JObject json = JObject.Parse(ex.InnerException.Message);
-                    if (json["data"] != null && json["data"]["moreInfo"] != null && ((string)json["data"]["moreInfo"]).Contains("Data already exists"))
+                    JObject json = ServerReply(ex);
+                    if (json != null && json["data"] != null && json["data"]["moreInfo"] != null && ((string)json["data"]["moreInfo"]).Contains("Data already exists"))
                     {
                         message = TextResources.DataExists;
                     }
@@ -215,8 +231,8 @@ namespace AntiSpamOutlookAddin
                 {
                     GarlaRo.Common.EvdezaMailLogger.WriteException(ex);
                     string message = TextResources.ErrTry;
-                    JObject json = JObject.Parse(ex.InnerException.Message);
-                    if (json["data"] != null && json["data"]["moreInfo"] != null && ((string)json["data"]["moreInfo"]).Contains("Data already exists"))
+                    JObject json = ServerReply(ex);
+                    if (json != null && json["data"] != null && json["data"]["moreInfo"] != null && ((string)json["data"]["moreInfo"]).Contains("Data already exists"))
                     {
                         message = TextResources.DataExists;
                     }
@@ -242,8 +258,8 @@ namespace AntiSpamOutlookAddin
                 {
                     GarlaRo.Common.EvdezaMailLogger.WriteException(ex);
                     string message = TextResources.ErrTry;
-                    JObject json = JObject.Parse(ex.InnerException.Message);
-                    if (json["data"] != null && json["data"]["moreInfo"] != null && ((string)json["data"]["moreInfo"]).Contains("Data already exists"))
+                    JObject json = ServerReply(ex);
+                    if (json != null && json["data"] != null && json["data"]["moreInfo"] != null && ((string)json["data"]["moreInfo"]).Contains("Data already exists"))
                     {
                         message = TextResources.DataExists;
                     }
@@ -464,8 +480,8 @@ namespace AntiSpamOutlookAddin
                 {
                     GarlaRo.Common.EvdezaMailLogger.WriteException(ex);
                     string message = TextResources.ErrTry;
-                    JObject json = JObject.Parse(ex.InnerException.Message);
-                    if (json["data"] != null && json["data"]["moreInfo"] != null && ((string)json["data"]["moreInfo"]).Contains("Data already exists"))
+                    JObject json = ServerReply(ex);
+                    if (json != null && json["data"] != null && json["data"]["moreInfo"] != null && ((string)json["data"]["moreInfo"]).Contains("Data already exists"))
                     {
                         message = TextResources.DataExists;
                     }
@@ -511,6 +527,7 @@ namespace AntiSpamOutlookAddin
             }
             catch (Exception ex)
             {
+                MessageBox.Show(TextResources.ErrTry);
                 GarlaRo.Common.EvdezaMailLogger.WriteException(ex);
             }
         }
@@ -551,6 +568,7 @@ namespace AntiSpamOutlookAddin
             }
             catch (Exception ex)
             {
+                MessageBox.Show(TextResources.ErrTry);
                 GarlaRo.Common.EvdezaMailLogger.WriteException(ex);
             }
         }
@@ -591,6 +609,7 @@ namespace AntiSpamOutlookAddin
             }
             catch (Exception ex)
             {
+                MessageBox.Show(TextResources.ErrTry);
                 GarlaRo.Common.EvdezaMailLogger.WriteException(ex);
             }
         }
@@ -631,6 +650,7 @@ namespace AntiSpamOutlookAddin
             }
             catch (Exception ex)
             {
+                MessageBox.Show(TextResources.ErrTry);
                 GarlaRo.Common.EvdezaMailLogger.WriteException(ex);
             }
         }

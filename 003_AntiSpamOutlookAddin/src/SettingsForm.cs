@@ -92,8 +92,9 @@ namespace AntiSpamOutlookAddin
             String account = addIn.currentAccount;
             String dc = DcComboBox.SelectedValue as String;
             // Only a real, non-empty region change clears the refresh token and the sign-in flag,
-            // so the user must sign in again; the ribbon is then redrawn to reflect it.
-            if (!String.IsNullOrEmpty(dc) && AuthConfiguration.GetDC(ProfileUtil.getProfileName(), account) != dc)
+            // so the user must sign in again; the ribbon is then redrawn to reflect it. With no
+            // stored region, the account is on the default one.
+            if (!String.IsNullOrEmpty(dc) && (AuthConfiguration.GetDC(ProfileUtil.getProfileName(), account) ?? AntispamAddIn.DefaultDC) != dc)
             {
                 AuthConfiguration.SetDC(ProfileUtil.getProfileName(), account, dc);
                 addIn.authAPI[account].DeleteRefreshTokenFromFile();
@@ -114,7 +115,7 @@ namespace AntiSpamOutlookAddin
             proxyproperty["HttpProxyHost"] = AntispamAddIn.proxySettings.HttpProxyHost;
             proxyproperty["HttpProxyPort"] = AntispamAddIn.proxySettings.HttpProxyPort.ToString();
             proxyproperty["HttpProxyUserName"] = AntispamAddIn.proxySettings.HttpProxyUserName;
-            proxyproperty["HttpProxyPassword"] = AntispamAddIn.proxySettings.HttpProxyPassword;
+            proxyproperty["HttpProxyPassword"] = GarlaRo.Common.DataProtectionUtil.Encrypt(AntispamAddIn.proxySettings.HttpProxyPassword);
             // This does nothing if the folder already exists, and the file write needs the folder.
             Directory.CreateDirectory(addIn.addinDataDir);
             String filePath = Path.Combine(addIn.addinDataDir, "proxy.txt");

@@ -11,6 +11,7 @@ namespace Microsoft.Office.Interop.Outlook
 {
     public enum OlDefaultFolders
     {
+        olFolderInbox = 6,
         olFolderJunk = 23
     }
 
@@ -92,7 +93,7 @@ namespace Microsoft.Office.Interop.Outlook
 
         public MAPIFolder GetDefaultFolder(OlDefaultFolders folderType)
         {
-            return new Folder(Path.Combine(folder, "Junk"));
+            return new Folder(Path.Combine(folder, folderType == OlDefaultFolders.olFolderInbox ? "Inbox" : "Junk"));
         }
 
         public MAPIFolder GetRootFolder()

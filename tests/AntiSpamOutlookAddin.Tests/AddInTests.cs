@@ -65,6 +65,7 @@ namespace AntiSpamOutlookAddin.Tests
             LRUFileCache.put("b", files[1]);
             LRUFileCache.put("c", files[2]);
             Assert.Equal(files[0], LRUFileCache.get("a"));
+            LRUFileCache.put("c", files[2]);
             LRUFileCache.SaveLRUFileCache();
             Restart();
             LRUFileCache.LoadLRUFileCache();

@@ -48,6 +48,7 @@ namespace AntiSpamOutlookAddin.Tests
             SignIn(Alice);
             Assert.Equal(new[] { Bob, Alice }, File.ReadAllLines(TokenFile).Select(l => l.Split(' ')[0]));
             Assert.False(((AuthenticationAPIImpl)addIn.authAPI[Bob]).IsEdiscoveryEnabled());
+            Assert.False(addIn.CreateAuthenticationAPI("ice@evdeza-demo.com", "smtp.evdeza.com").IsAuthenticated());
 
             addIn.authAPI[Alice].DeleteRefreshTokenFromFile();
             Assert.Equal(new[] { Bob }, File.ReadAllLines(TokenFile).Select(l => l.Split(' ')[0]));

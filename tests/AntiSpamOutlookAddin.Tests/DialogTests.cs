@@ -57,16 +57,20 @@ namespace AntiSpamOutlookAddin.Tests
         public void SettingsSaveTheProxyForTheNextStartAndCancelKeepsIt()
         {
             StartAddIn();
+            SignIn(Alice);
             Dialogs(() => Press("Settings"), form =>
             {
                 Find<CheckBox>(form, "UseProxyCheck").Checked = true;
                 Find<TextBox>(form, "HostTextbox").Text = "127.0.0.1";
                 Find<NumericUpDown>(form, "PortUpDown").Value = 3128;
                 Find<TextBox>(form, "UsernameTextbox").Text = @"CORP\alice";
+                Find<TextBox>(form, "PasswordTextbox").Text = "proxy-pass";
                 Find<Button>(form, "SaveButton").PerformClick();
             });
+            Assert.True(addIn.isAuth[Alice]);
             string proxyFile = Path.Combine(addIn.addinDataDir, "proxy.txt");
             string saved = File.ReadAllText(proxyFile);
+            Assert.DoesNotContain("proxy-pass", saved);
 
             bool dcEnabledForBob = true;
             application.ActiveExplorer().CurrentFolder = new Outlook.Folder(Path.Combine(profile, Bob, "Inbox"));
@@ -86,6 +90,7 @@ namespace AntiSpamOutlookAddin.Tests
             Assert.Equal("127.0.0.1", AntispamAddIn.proxySettings.HttpProxyHost);
             Assert.Equal(3128, AntispamAddIn.proxySettings.HttpProxyPort);
             Assert.Equal(@"CORP\alice", AntispamAddIn.proxySettings.HttpProxyUserName);
+            Assert.Equal("proxy-pass", AntispamAddIn.proxySettings.HttpProxyPassword);
         }
 
         [Fact]
@@ -188,9 +193,14 @@ namespace AntiSpamOutlookAddin.Tests
                 Find<TabControl>(form, "TabControl").SelectedIndex = 1;
                 Add(form, "Allowlist", "dup@x.com");
                 Add(form, "Allowlist", "dup@x.com");
+                AntiSpamAPIImpl api = (AntiSpamAPIImpl)addIn.antiSpamAPI;
+                string baseUrl = api.BaseUrl;
+                api.BaseUrl = "http://127.0.0.1:" + FreePort();
+                Add(form, "Allowlist", "new@x.com");
+                api.BaseUrl = baseUrl;
                 form.Close();
             });
-            Assert.Equal(TextResources.DataExists, shown.Last());
+            Assert.Equal(new[] { TextResources.DataExists, TextResources.ErrTry }, shown.Skip(1));
             Assert.Equal(new[] { "dup@x.com" }, addIn.antiSpamAPI.GetSpamMarkingData(UserContext.Instance, "userWLEmail"));
         }
     }
