@@ -21,7 +21,7 @@ namespace AntiSpamOutlookAddin
         /// <summary>
         /// The data center of an account that has none chosen: the first one SettingsForm lists.
         /// </summary>
-        internal const string DefaultDC = "US";
+        private const string DefaultDC = "US";
 
         public static HTTPProxySettings proxySettings = new HTTPProxySettings();
 
@@ -117,7 +117,15 @@ namespace AntiSpamOutlookAddin
 
         private string ServerUrl(string account, string server)
         {
-            return servers[(AuthConfiguration.GetDC(ProfileUtil.getProfileName(), account) ?? DefaultDC) + "." + server];
+            return servers[DataCenter(account) + "." + server];
+        }
+
+        /// <summary>
+        /// The data center chosen for the account, or the default one when none is chosen.
+        /// </summary>
+        internal string DataCenter(string account)
+        {
+            return AuthConfiguration.GetDC(ProfileUtil.getProfileName(), account) ?? DefaultDC;
         }
 
         /// <summary>

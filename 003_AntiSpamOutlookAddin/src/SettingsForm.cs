@@ -94,7 +94,7 @@ namespace AntiSpamOutlookAddin
             // Only a real, non-empty region change clears the refresh token and the sign-in flag,
             // so the user must sign in again; the ribbon is then redrawn to reflect it. With no
             // stored region, the account is on the default one.
-            if (!String.IsNullOrEmpty(dc) && (AuthConfiguration.GetDC(ProfileUtil.getProfileName(), account) ?? AntispamAddIn.DefaultDC) != dc)
+            if (!String.IsNullOrEmpty(dc) && addIn.DataCenter(account) != dc)
             {
                 AuthConfiguration.SetDC(ProfileUtil.getProfileName(), account, dc);
                 addIn.authAPI[account].DeleteRefreshTokenFromFile();
