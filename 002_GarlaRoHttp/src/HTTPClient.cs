@@ -430,6 +430,7 @@ namespace GarlaRo.Http
                     requestStream.Write(buffer, 0, i);
                     i = stream.Read(buffer, 0, buffer.Length);
                 }
+                requestStream.Flush();
             }
             finally
             {
@@ -441,7 +442,6 @@ namespace GarlaRo.Http
                 }
                 if (requestStream != null)
                 {
-                    requestStream.Flush();
                     requestStream.Close();
                 }
             }
