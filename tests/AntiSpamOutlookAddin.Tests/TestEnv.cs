@@ -74,7 +74,7 @@ namespace AntiSpamOutlookAddin.Tests
         {
             Directory.CreateDirectory(home);
             string file = Path.Combine(home, "servers-" + FreePort() + ".txt");
-            File.WriteAllLines(file, File.ReadAllLines(Path.Combine(RepoRoot, "003_AntiSpamOutlookAddin", "servers.txt"))
+            File.WriteAllLines(file, File.ReadAllLines(Path.Combine(RepoRoot, "AntiSpamOutlookAddin", "servers.txt"))
                 .Select(l => l.Contains("://") ? l.Substring(0, l.IndexOf('=') + 1) + url : l));
             return file;
         }
