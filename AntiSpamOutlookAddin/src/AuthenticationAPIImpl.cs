@@ -247,11 +247,10 @@ namespace AntiSpamOutlookAddin
             {
                 return accountDetails;
             }
-            string accountsUrl = this.mailUrl;
             try
             {
                 Dictionary<string, string> headers = new Dictionary<string, string>() { { "Authorization", "Evdeza-oauthtoken " + this.oAuth2Token.GetAccessToken() } };
-                HTTPResponseContent msg = httpClient.SendGetRequest(accountsUrl + "/api/accounts", null, headers);
+                HTTPResponseContent msg = httpClient.SendGetRequest(this.mailUrl + "/api/accounts", null, headers);
 
                 if (msg.GetStatus() == HttpStatusCode.OK)
                 {

@@ -44,7 +44,6 @@ namespace AntiSpamOutlookAddin
             try
             {
                 var keyValuePair = new KeyValuePair<string, string>(key, value);
-                LinkedListNode<KeyValuePair<string, string>> newNode = null;
                 if (!hashMap.ContainsKey(key))
                 {
                     // Eviction removes the least recently used entry, the list tail, before adding
@@ -73,8 +72,7 @@ namespace AntiSpamOutlookAddin
                     }
                     doublyLinkedList.Remove(hashMap[key]);
                 }
-                newNode = doublyLinkedList.AddFirst(keyValuePair);
-                hashMap[key] = newNode;
+                hashMap[key] = doublyLinkedList.AddFirst(keyValuePair);
             }
             catch (Exception e)
             {

@@ -11,8 +11,7 @@ namespace AntiSpamOutlookAddin
         {
             PropertyAccessor pa = mailItem.PropertyAccessor;
             // Reads the raw transport message headers through the MAPI property tag schema.
-            string headers = pa.GetProperty("http://schemas.microsoft.com/mapi/proptag/0x007D001E");
-            return headers;
+            return pa.GetProperty("http://schemas.microsoft.com/mapi/proptag/0x007D001E");
         }
 
         public static string GetMessageId(MailItem mailItem)
@@ -82,7 +81,7 @@ namespace AntiSpamOutlookAddin
             {
                 // The target is the junk folder of the store the explorer is viewing, so an item
                 // from another store moves across stores.
-                MAPIFolder spamFolder = (MAPIFolder)mailItem.Application.ActiveExplorer().CurrentFolder.Store.
+                MAPIFolder spamFolder = mailItem.Application.ActiveExplorer().CurrentFolder.Store.
                     GetDefaultFolder(OlDefaultFolders.olFolderJunk);
                 mailItem.Move(spamFolder);
             }

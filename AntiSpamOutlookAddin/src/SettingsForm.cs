@@ -5,7 +5,6 @@ using System.Drawing;
 using System.Globalization;
 using System.IO;
 using System.Linq;
-using System.Resources;
 using System.Threading;
 using System.Windows.Forms;
 using GarlaRo.Auth;
@@ -38,7 +37,6 @@ namespace AntiSpamOutlookAddin
 
         private void SettingsForm_Load(object sender, EventArgs e)
         {
-            ResourceManager resManager = new ResourceManager("AntiSpamOutlookAddin.TextResources", System.Reflection.Assembly.GetExecutingAssembly());
             // Set before reading TextResources so the labels follow the user's culture.
             Thread.CurrentThread.CurrentUICulture = CultureInfo.CurrentCulture;
             Text = TextResources.Settings;
@@ -76,7 +74,7 @@ namespace AntiSpamOutlookAddin
             // Region choice stays editable only for accounts whose SMTP server contains this host
             // fragment. The cast and the account lookup throw if the entry is missing or of
             // another type.
-            if (!(((AuthenticationAPIImpl)(object)addIn.authAPI[addIn.currentAccount]).smtpServer.Contains("smtp.evdeza.")))
+            if (!(((AuthenticationAPIImpl)addIn.authAPI[addIn.currentAccount]).smtpServer.Contains("smtp.evdeza.")))
             {
                 DcComboBox.Enabled = false;
             }
@@ -99,7 +97,7 @@ namespace AntiSpamOutlookAddin
                 AuthConfiguration.SetDC(ProfileUtil.getProfileName(), account, dc);
                 addIn.authAPI[account].DeleteRefreshTokenFromFile();
                 addIn.isAuth[account] = false;
-                (addIn).InvalidateRibbon();
+                addIn.InvalidateRibbon();
             }
 
 
