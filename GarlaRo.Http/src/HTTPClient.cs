@@ -274,10 +274,8 @@ namespace GarlaRo.Http
         }
         public string ReadResponseAsString(WebResponse response)
         {
-            string contentAsString = null;
             using (StreamReader sr = new StreamReader(response.GetResponseStream()))
-                contentAsString = sr.ReadToEnd();
-            return contentAsString;
+                return sr.ReadToEnd();
         }
 
         public HttpWebRequest GetWebRequest(string url, string requestMethod)
@@ -296,15 +294,13 @@ namespace GarlaRo.Http
             request.ReadWriteTimeout = 120 * 1000;//milli seconds
             // NoCacheNoStore keeps responses from being served from, or written to, the local
             // cache.
-            var requestCache = new System.Net.Cache.HttpRequestCachePolicy(System.Net.Cache.HttpRequestCacheLevel.NoCacheNoStore);
-            request.CachePolicy = requestCache;
+            request.CachePolicy = new System.Net.Cache.HttpRequestCachePolicy(System.Net.Cache.HttpRequestCacheLevel.NoCacheNoStore);
             request.Proxy = GetProxy(url);
-            return (HttpWebRequest)request;
+            return request;
         }
 
         private WebProxy GetProxy(string url)
         {
-            WebProxy proxyObject = null;
             if (proxySettings != null)
             {
                 string proxyHost = proxySettings.HttpProxyHost;
@@ -321,7 +317,7 @@ namespace GarlaRo.Http
                     }
                 }
             }
-            return proxyObject;
+            return null;
         }
 
         private WebProxy GetProxy(string url, string proxyHost, int proxyPort, string proxyUser, string proxyPassword)
@@ -349,22 +345,22 @@ namespace GarlaRo.Http
         }
         private string AppendQueryParamsToUrl(string url, Dictionary<string, string> queryParams)
         {
-            string postData = GetParamsAsString(queryParams);
-            if (!(string.IsNullOrEmpty(postData)))
+            string paramString = GetParamsAsString(queryParams);
+            if (!(string.IsNullOrEmpty(paramString)))
             {
-                if (postData.StartsWith("?") || postData.StartsWith("&"))
+                if (paramString.StartsWith("?") || paramString.StartsWith("&"))
                 {
-                    postData = postData.Remove(0, 1);
+                    paramString = paramString.Remove(0, 1);
                 }
                 // Adds with '&' when the URL already has a query string, so existing parameters
                 // are kept.
                 if (url.Contains("?"))
                 {
-                    url = url + "&" + postData;
+                    url = url + "&" + paramString;
                 }
                 else
                 {
-                    url = url + "?" + postData;
+                    url = url + "?" + paramString;
                 }
             }
             return url;
@@ -422,13 +418,11 @@ namespace GarlaRo.Http
             {
                 // The read size is taken from buffer.Length, so all 4097 bytes are used on each read.
                 byte[] buffer = new byte[4096 + 1];
-                int i = 0;
-
-                i = stream.Read(buffer, 0, buffer.Length);
-                while (i > 0)
+                int bytesRead = stream.Read(buffer, 0, buffer.Length);
+                while (bytesRead > 0)
                 {
-                    requestStream.Write(buffer, 0, i);
-                    i = stream.Read(buffer, 0, buffer.Length);
+                    requestStream.Write(buffer, 0, bytesRead);
+                    bytesRead = stream.Read(buffer, 0, buffer.Length);
                 }
                 requestStream.Flush();
             }
