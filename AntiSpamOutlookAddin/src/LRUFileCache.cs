@@ -17,7 +17,7 @@ namespace AntiSpamOutlookAddin
 
         static Dictionary<string, LinkedListNode<KeyValuePair<string, string>>> hashMap = new Dictionary<string, LinkedListNode<KeyValuePair<string, string>>>();
 
-        private static int size = 100;
+        private static int capacity = 100;
 
         public static string get(string key)
         {
@@ -48,7 +48,7 @@ namespace AntiSpamOutlookAddin
                 {
                     // Eviction removes the least recently used entry, the list tail, before adding
                     // the new one.
-                    if (hashMap.Count >= size)
+                    if (hashMap.Count >= capacity)
                     {
                         var lastNode = doublyLinkedList.Last;
                         var lastKeyValuePair = lastNode.Value;
