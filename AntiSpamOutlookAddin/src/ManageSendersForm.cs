@@ -91,7 +91,7 @@ namespace AntiSpamOutlookAddin
         {
             try
             {
-                List<string> emailAddressList = antiSpamAPI.GetSpamMarkingData(context, "trustedEmail");
+                List<string> emailAddressList = antiSpamAPI.GetSpamMarkingData(context, AntiSpamAPIImpl.SpamCategory.TRUSTED_LIST);
 
                 this.trustedList.Clear();
                 if (emailAddressList != null)
@@ -112,7 +112,7 @@ namespace AntiSpamOutlookAddin
         {
             try
             {
-                List<string> emailAddressList = antiSpamAPI.GetSpamMarkingData(context, "userWLEmail");
+                List<string> emailAddressList = antiSpamAPI.GetSpamMarkingData(context, AntiSpamAPIImpl.SpamCategory.ALLOW_LIST);
 
                 this.allowList.Clear();
                 if (emailAddressList != null)
@@ -133,7 +133,7 @@ namespace AntiSpamOutlookAddin
         {
             try
             {
-                List<string> emailAddressList = antiSpamAPI.GetSpamMarkingData(context, "userBLEmail");
+                List<string> emailAddressList = antiSpamAPI.GetSpamMarkingData(context, AntiSpamAPIImpl.SpamCategory.BLOCK_LIST);
 
                 this.blockList.Clear();
                 if (emailAddressList != null)
@@ -154,7 +154,7 @@ namespace AntiSpamOutlookAddin
         {
             try
             {
-                List<string> emailAddressList = antiSpamAPI.GetSpamMarkingData(context, "rejectEmail");
+                List<string> emailAddressList = antiSpamAPI.GetSpamMarkingData(context, AntiSpamAPIImpl.SpamCategory.REJECT_LIST);
 
                 this.rejectList.Clear();
                 if (emailAddressList != null)
@@ -195,7 +195,7 @@ namespace AntiSpamOutlookAddin
             {
                 try
                 {
-                    this.antiSpamAPI.AddSpamMarkingData(context, "rejectEmail", text);
+                    this.antiSpamAPI.AddSpamMarkingData(context, AntiSpamAPIImpl.SpamCategory.REJECT_LIST, text);
                     this.AddRejectEmailTextBox.Text = "";
 
                     this.LoadRejectList();
@@ -222,7 +222,7 @@ namespace AntiSpamOutlookAddin
             {
                 try
                 {
-                    this.antiSpamAPI.AddSpamMarkingData(context, "userWLEmail", text);
+                    this.antiSpamAPI.AddSpamMarkingData(context, AntiSpamAPIImpl.SpamCategory.ALLOW_LIST, text);
                     this.AddAllowlistTextBox.Text = "";
 
                     this.LoadWhiteList();
@@ -249,7 +249,7 @@ namespace AntiSpamOutlookAddin
             {
                 try
                 {
-                    this.antiSpamAPI.AddSpamMarkingData(context, "userBLEmail", text);
+                    this.antiSpamAPI.AddSpamMarkingData(context, AntiSpamAPIImpl.SpamCategory.BLOCK_LIST, text);
                     this.AddBlocklistTextBox.Text = "";
 
                     this.LoadBlackList();
@@ -280,7 +280,7 @@ namespace AntiSpamOutlookAddin
             {
                 try
                 {
-                    this.antiSpamAPI.DeleteSpamMarkingData(context, "trustedEmail", deleteList);
+                    this.antiSpamAPI.DeleteSpamMarkingData(context, AntiSpamAPIImpl.SpamCategory.TRUSTED_LIST, deleteList);
                     this.LoadTrustedList();
                 }
                 catch (Exception ex)
@@ -303,7 +303,7 @@ namespace AntiSpamOutlookAddin
             {
                 try
                 {
-                    this.antiSpamAPI.DeleteSpamMarkingData(context, "rejectEmail", deleteList);
+                    this.antiSpamAPI.DeleteSpamMarkingData(context, AntiSpamAPIImpl.SpamCategory.REJECT_LIST, deleteList);
                     this.LoadRejectList();
                 }
                 catch (Exception ex)
@@ -326,7 +326,7 @@ namespace AntiSpamOutlookAddin
             {
                 try
                 {
-                    this.antiSpamAPI.DeleteSpamMarkingData(context, "userWLEmail", deleteList);
+                    this.antiSpamAPI.DeleteSpamMarkingData(context, AntiSpamAPIImpl.SpamCategory.ALLOW_LIST, deleteList);
                     this.LoadWhiteList();
                 }
                 catch (Exception ex)
@@ -350,7 +350,7 @@ namespace AntiSpamOutlookAddin
             {
                 try
                 {
-                    this.antiSpamAPI.DeleteSpamMarkingData(context, "userBLEmail", deleteList);
+                    this.antiSpamAPI.DeleteSpamMarkingData(context, AntiSpamAPIImpl.SpamCategory.BLOCK_LIST, deleteList);
                     this.LoadBlackList();
                 }
                 catch (Exception ex)
@@ -373,8 +373,8 @@ namespace AntiSpamOutlookAddin
             {
                 try
                 {
-                    this.antiSpamAPI.DeleteSpamMarkingData(context, "trustedEmail", deleteList);
-                    this.antiSpamAPI.AddSpamMarkingData(context, "rejectEmail", deleteList);
+                    this.antiSpamAPI.DeleteSpamMarkingData(context, AntiSpamAPIImpl.SpamCategory.TRUSTED_LIST, deleteList);
+                    this.antiSpamAPI.AddSpamMarkingData(context, AntiSpamAPIImpl.SpamCategory.REJECT_LIST, deleteList);
                     this.LoadTrustedList();
                     this.LoadRejectList();
                 }
@@ -398,8 +398,8 @@ namespace AntiSpamOutlookAddin
             {
                 try
                 {
-                    this.antiSpamAPI.DeleteSpamMarkingData(context, "userWLEmail", deleteList);
-                    this.antiSpamAPI.AddSpamMarkingData(context, "userBLEmail", deleteList);
+                    this.antiSpamAPI.DeleteSpamMarkingData(context, AntiSpamAPIImpl.SpamCategory.ALLOW_LIST, deleteList);
+                    this.antiSpamAPI.AddSpamMarkingData(context, AntiSpamAPIImpl.SpamCategory.BLOCK_LIST, deleteList);
                     this.LoadWhiteList();
                     this.LoadBlackList();
                 }
@@ -424,8 +424,8 @@ namespace AntiSpamOutlookAddin
             {
                 try
                 {
-                    this.antiSpamAPI.DeleteSpamMarkingData(context, "rejectEmail", deleteList);
-                    this.antiSpamAPI.AddSpamMarkingData(context, "trustedEmail", deleteList);
+                    this.antiSpamAPI.DeleteSpamMarkingData(context, AntiSpamAPIImpl.SpamCategory.REJECT_LIST, deleteList);
+                    this.antiSpamAPI.AddSpamMarkingData(context, AntiSpamAPIImpl.SpamCategory.TRUSTED_LIST, deleteList);
                     this.LoadRejectList();
                     this.LoadTrustedList();
                 }
@@ -449,8 +449,8 @@ namespace AntiSpamOutlookAddin
             {
                 try
                 {
-                    this.antiSpamAPI.DeleteSpamMarkingData(context, "userBLEmail", deleteList);
-                    this.antiSpamAPI.AddSpamMarkingData(context, "userWLEmail", deleteList);
+                    this.antiSpamAPI.DeleteSpamMarkingData(context, AntiSpamAPIImpl.SpamCategory.BLOCK_LIST, deleteList);
+                    this.antiSpamAPI.AddSpamMarkingData(context, AntiSpamAPIImpl.SpamCategory.ALLOW_LIST, deleteList);
                     this.LoadBlackList();
                     this.LoadWhiteList();
                 }
@@ -471,7 +471,7 @@ namespace AntiSpamOutlookAddin
             {
                 try
                 {
-                    this.antiSpamAPI.AddSpamMarkingData(context, "trustedEmail", text);
+                    this.antiSpamAPI.AddSpamMarkingData(context, AntiSpamAPIImpl.SpamCategory.TRUSTED_LIST, text);
                     this.AddTrustedEmailTextBox.Text = "";
 
                     this.LoadTrustedList();
@@ -498,7 +498,7 @@ namespace AntiSpamOutlookAddin
             {
                 try
                 {
-                    List<string> emailAddressList = antiSpamAPI.SearchSpamMarkingData(context, "userWLEmail", text);
+                    List<string> emailAddressList = antiSpamAPI.SearchSpamMarkingData(context, AntiSpamAPIImpl.SpamCategory.ALLOW_LIST, text);
 
                     this.allowList.Clear();
                     if (emailAddressList != null)
@@ -540,7 +540,7 @@ namespace AntiSpamOutlookAddin
             {
                 try
                 {
-                    List<string> emailAddressList = antiSpamAPI.SearchSpamMarkingData(context, "trustedEmail", text);
+                    List<string> emailAddressList = antiSpamAPI.SearchSpamMarkingData(context, AntiSpamAPIImpl.SpamCategory.TRUSTED_LIST, text);
 
                     this.trustedList.Clear();
                     if (emailAddressList != null)
@@ -581,7 +581,7 @@ namespace AntiSpamOutlookAddin
             {
                 try
                 {
-                    List<string> emailAddressList = antiSpamAPI.SearchSpamMarkingData(context, "rejectEmail", text);
+                    List<string> emailAddressList = antiSpamAPI.SearchSpamMarkingData(context, AntiSpamAPIImpl.SpamCategory.REJECT_LIST, text);
 
                     this.rejectList.Clear();
                     if (emailAddressList != null)
@@ -622,7 +622,7 @@ namespace AntiSpamOutlookAddin
             {
                 try
                 {
-                    List<string> emailAddressList = antiSpamAPI.SearchSpamMarkingData(context, "userBLEmail", text);
+                    List<string> emailAddressList = antiSpamAPI.SearchSpamMarkingData(context, AntiSpamAPIImpl.SpamCategory.BLOCK_LIST, text);
 
                     this.blockList.Clear();
                     if (emailAddressList != null)
