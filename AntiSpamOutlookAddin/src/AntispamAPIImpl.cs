@@ -349,7 +349,7 @@ namespace AntiSpamOutlookAddin
         /// </summary>
         public void ReportSpam(UserContext context, string accountId, List<string> messageIds)
         {
-            string URL = String.Format("{0}/api/accounts/{1}/updatemessage", BaseUrl, accountId);
+            string url = String.Format("{0}/api/accounts/{1}/updatemessage", BaseUrl, accountId);
             JObject jsonObject = new JObject();
             jsonObject["mode"] = "moveToSpam";
             jsonObject["messageId"] = new JArray(messageIds);
@@ -361,7 +361,7 @@ namespace AntiSpamOutlookAddin
                 {
                     { "Authorization", "Evdeza-oauthtoken " + context.OAuth2Token.GetAccessToken() }
                 };
-                HTTPResponseContent responseContent = httpClient.SendPutRequest(URL, headers, requestContent);
+                HTTPResponseContent responseContent = httpClient.SendPutRequest(url, headers, requestContent);
                 if (responseContent.GetStatus() == HttpStatusCode.OK)
                 {
                     EvdezaMailLogger.WriteLog(responseContent.GetResponseAsString());

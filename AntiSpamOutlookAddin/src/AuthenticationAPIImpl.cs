@@ -3,7 +3,6 @@ using System;
 using System.Collections.Generic;
 using System.IO;
 using System.Net;
-using System.Security.Cryptography;
 using GarlaRo.Auth;
 using GarlaRo.Common;
 using GarlaRo.Http;

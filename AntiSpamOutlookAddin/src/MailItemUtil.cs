@@ -1,7 +1,5 @@
 using System;
-using System.Linq;
 using Microsoft.Office.Interop.Outlook;
-using Outlook = Microsoft.Office.Interop.Outlook;
 
 namespace AntiSpamOutlookAddin
 {

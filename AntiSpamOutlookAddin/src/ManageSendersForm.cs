@@ -102,7 +102,7 @@ namespace AntiSpamOutlookAddin
                     }
                 }
             }
-            catch (Exception e)
+            catch (Exception)
             {
                 throw;
             }
@@ -123,7 +123,7 @@ namespace AntiSpamOutlookAddin
                     }
                 }
             }
-            catch (Exception e)
+            catch (Exception)
             {
                 throw;
             }
@@ -144,7 +144,7 @@ namespace AntiSpamOutlookAddin
                     }
                 }
             }
-            catch (Exception e)
+            catch (Exception)
             {
                 throw;
             }
@@ -165,7 +165,7 @@ namespace AntiSpamOutlookAddin
                     }
                 }
             }
-            catch (Exception e)
+            catch (Exception)
             {
                 throw;
             }

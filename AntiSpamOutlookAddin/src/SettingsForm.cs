@@ -4,11 +4,9 @@ using System.ComponentModel;
 using System.Drawing;
 using System.Globalization;
 using System.IO;
-using System.Linq;
 using System.Threading;
 using System.Windows.Forms;
 using GarlaRo.Auth;
-using GarlaRo.Core;
 
 namespace AntiSpamOutlookAddin
 {

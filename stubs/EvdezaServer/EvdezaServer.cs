@@ -241,7 +241,7 @@ namespace EvdezaServer
                 }
                 if (parts[5] == "data")
                 {
-                    return MarkingData(user, method, method == "GET" ? null : JObject.Parse(body), query, ref status);
+                    return MarkingData(user, method, method == "GET" ? null : JObject.Parse(body), query);
                 }
             }
             status = 404;
@@ -366,7 +366,7 @@ namespace EvdezaServer
             }
         }
 
-        private object MarkingData(User user, string method, JObject body, NameValueCollection query, ref int status)
+        private object MarkingData(User user, string method, JObject body, NameValueCollection query)
         {
             string category = body == null ? query["spamCategory"] : (string)body["spamCategory"];
             List<string> list;
